@@ -12,6 +12,7 @@ using System.Timers;
 using Sherpa.SherpaBSTier;
 using Sherpa.SherpaDataTier;
 using Sherpa.BSTierInterface;
+using Sherpa.DataTierInterface;
 
 using Welbeto.Utilities;
 using Welbeto.Security;
@@ -275,7 +276,7 @@ namespace GalneNia.MetalsDemo.Data
     private void ApplyFilters(ArrayList sampleIDs, int sampleIdIndex)
     {
       bool valid = true;
-      FilterList fl = mMonBrwParam.FilterList;
+      GalneNia.Data.ColFilterList fl = mMonBrwParam.FilterList;
 
       string[] filterARR = fl.FilterColNames();
       if(filterARR != null)
