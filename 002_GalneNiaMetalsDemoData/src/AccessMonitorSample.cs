@@ -102,7 +102,7 @@ namespace GalneNia.MetalsDemo.Data
                 string whereList = AddInUtils.BuildWhereListStr(setupParams.QualityList);
 				if (whereList != null)
 				{
-					sb.Append(" AND S.Quality IN " + whereList);
+					sb.Append(" AND S.Specification IN " + whereList);
 				}
             }
 
