@@ -82,6 +82,7 @@ namespace MetalsDemo.Tests
 		{
 			string path = TestDatabase.Seeded();
 			BSTSample sample = TestDatabase.Open<BSTSample>(path);
+			Assert.Null(sample.Refresh());
 			TestDatabase.AddSample(path, 6, DateTime.Now.AddHours(-1), "Steel", "316L", 1, 0);
 
 			Assert.Equal(new[] { 6 }, Ids(sample.Refresh().Tables["Samples"]));
