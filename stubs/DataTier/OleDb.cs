@@ -81,14 +81,12 @@ namespace System.Data.OleDb
 		private static readonly Regex mTopRegex = new Regex(@"^\s*SELECT\s+TOP\s+(\d+)\s+(.*)$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
 		private static readonly Regex mPlaceholderRegex = new Regex(@"'[^']*'|@\w+|\?");
 
-		private string mCommandText;
 		private OleDbConnection mConnection;
 		private OleDbParameterCollection mParameters = new OleDbParameterCollection();
-		private UpdateRowSource mUpdatedRowSource = UpdateRowSource.Both;
 
 		public OleDbCommand(string cmdText, OleDbConnection connection)
 		{
-			mCommandText = cmdText;
+			CommandText = cmdText;
 			mConnection = connection;
 		}
 
@@ -97,17 +95,8 @@ namespace System.Data.OleDb
 			get { return mParameters; }
 		}
 
-		public override string CommandText
-		{
-			get { return mCommandText; }
-			set { mCommandText = value; }
-		}
-
-		public override UpdateRowSource UpdatedRowSource
-		{
-			get { return mUpdatedRowSource; }
-			set { mUpdatedRowSource = value; }
-		}
+		public override string CommandText { get; set; }
+		public override UpdateRowSource UpdatedRowSource { get; set; } = UpdateRowSource.Both;
 
 		protected override DbConnection DbConnection
 		{
@@ -126,7 +115,7 @@ namespace System.Data.OleDb
 		/// </summary>
 		private SqliteCommand ToSqlite()
 		{
-			string sql = mTopRegex.Replace(mCommandText, "SELECT $2 LIMIT $1");
+			string sql = mTopRegex.Replace(CommandText, "SELECT $2 LIMIT $1");
 			int placeholders = 0;
 			sql = mPlaceholderRegex.Replace(sql, delegate(Match m)
 			{
@@ -170,9 +159,6 @@ namespace System.Data.OleDb
 
 	public class OleDbParameter : DbParameter
 	{
-		private ParameterDirection mDirection = ParameterDirection.Input;
-		private DataRowVersion mSourceVersion = DataRowVersion.Current;
-
 		public OleDbParameter() {}
 
 		public OleDbParameter(string name, OleDbType dataType, int size)
@@ -185,27 +171,17 @@ namespace System.Data.OleDb
 		public OleDbParameter(string parameterName, OleDbType dbType, int size, ParameterDirection direction, bool isNullable,
 			byte precision, byte scale, string srcColumn, DataRowVersion srcVersion, object value) : this(parameterName, dbType, size)
 		{
-			mDirection = direction;
+			Direction = direction;
 			IsNullable = isNullable;
 			SourceColumn = srcColumn;
-			mSourceVersion = srcVersion;
+			SourceVersion = srcVersion;
 			Value = value;
 		}
 
 		public OleDbType OleDbType { get; set; }
 
-		public override ParameterDirection Direction
-		{
-			get { return mDirection; }
-			set { mDirection = value; }
-		}
-
-		public override DataRowVersion SourceVersion
-		{
-			get { return mSourceVersion; }
-			set { mSourceVersion = value; }
-		}
-
+		public override ParameterDirection Direction { get; set; } = ParameterDirection.Input;
+		public override DataRowVersion SourceVersion { get; set; } = DataRowVersion.Current;
 		public override DbType DbType { get; set; }
 		public override bool IsNullable { get; set; }
 		public override string ParameterName { get; set; }
