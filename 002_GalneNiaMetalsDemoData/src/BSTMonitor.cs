@@ -386,7 +386,7 @@ namespace GalneNia.MetalsDemo.Data
                   {
                     AddInUtils.TranslateSampleStatus(mMonTbl,0);
                     AddInUtils.TranslateSampleType(mMonTbl,0);
-                    ApplyFilters(mMonBrwParam.SampleIDs,sId);
+                    ApplyFilters(mMonBrwParam.SampleIDs,mMonTbl.Columns.IndexOf("SampleID"));
                   }
                 }
 
