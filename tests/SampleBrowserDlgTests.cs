@@ -15,13 +15,13 @@ namespace MetalsDemo.Tests
 	{
 		internal static T Control<T>(Form form, string name)
 		{
-			return (T)typeof(SampleBrowserDlg).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+			return (T)form.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
 		}
 
 		/// <summary>
-		/// Runs the host's Setup and, once the dialog is shown, the given steps on it.
+		/// Shows the dialog as the host does and, once it is on screen, runs the given steps on it.
 		/// </summary>
-		internal static bool Setup(Sherpa.SherpaBSTier.BSTier bstier, Action<Form> steps)
+		internal static bool Setup(Func<bool> show, Action<Form> steps)
 		{
 			EventHandler onIdle = null;
 			onIdle = delegate
@@ -30,7 +30,7 @@ namespace MetalsDemo.Tests
 				steps(Application.OpenForms.OfType<SampleBrowserDlg>().Single());
 			};
 			Application.Idle += onIdle;
-			return bstier.Setup();
+			return show();
 		}
 
 		[Fact]
@@ -38,7 +38,7 @@ namespace MetalsDemo.Tests
 		{
 			BSTSample sample = TestDatabase.Open<BSTSample>(TestDatabase.Seeded());
 			string message = null;
-			bool ok = Setup(sample, delegate(Form dialog)
+			bool ok = Setup(sample.Setup, delegate(Form dialog)
 			{
 				Control<DateTimePicker>(dialog, "dtpStart").Value = new DateTime(2026, 11, 30);
 				Control<DateTimePicker>(dialog, "dtpEnd").Value = new DateTime(2026, 12, 31);
@@ -52,6 +52,27 @@ namespace MetalsDemo.Tests
 			Assert.True(ok);
 			Assert.Equal("3 samples", message);
 			Assert.Equal(new ArrayList { 2 }, ((SampleBrowserParam)sample.BaseISetupParams).SampleIDs);
+		}
+
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void MonitorQueryKeepsTheChangedQueryOnOkAndRestoresTheSavedOneOnCancel(bool ok)
+		{
+			BSTMonitor monitor = TestDatabase.Open<BSTMonitor>(TestDatabase.Monitored());
+			((MonitorBrowserParam)monitor.BaseISetupParams).MethodPropAdd("Steel");
+			bool changed = Setup(monitor.SetupMonitorQuery, delegate(Form dialog)
+			{
+				Control<TextBox>(dialog, "txtMethods").Text = "Alu";
+				Control<DataGridView>(dialog, "grdFilters").Rows.Add("SampleStatus", "= 'Concentration'");
+				Control<Button>(dialog, "btnBrowse").PerformClick();
+				Control<Button>(dialog, ok ? "btnOK" : "btnCancel").PerformClick();
+			});
+
+			MonitorBrowserParam param = (MonitorBrowserParam)monitor.BaseISetupParams;
+			Assert.Equal(ok, changed);
+			Assert.Equal(new[] { ok ? "Alu" : "Steel" }, param.MethodPropList());
+			Assert.Equal(ok ? 1 : 0, param.FilterList.Count);
 		}
 	}
 }

@@ -37,6 +37,22 @@ namespace MetalsDemo.Tests
 			return path;
 		}
 
+		/// <summary>
+		/// Samples 1-15, one a day from December 1st 2026, for the monitor's demo replay (from id 12 up):
+		/// every third (12, 15) Alu with status Concentration, the others Steel with Channel Conc; each
+		/// with element id x 10 and one repeat.
+		/// </summary>
+		public static string Monitored()
+		{
+			string path = Create();
+			for (int id = 1; id <= 15; id++)
+			{
+				AddSample(path, id, new DateTime(2026, 12, id, 8, 0, 0), id % 3 == 0 ? "Alu" : "Steel", "316L", id % 3 == 0 ? 1 : 6, 0);
+				AddElement(path, id * 10, id, "Cr", 18, 18.1);
+			}
+			return path;
+		}
+
 		public static void Execute(string path, string sql, params object[] values)
 		{
 			using (SqliteConnection connection = new SqliteConnection("Data Source=" + path))
