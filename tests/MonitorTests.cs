@@ -41,15 +41,10 @@ namespace MetalsDemo.Tests
 						Monitor.GetMonitorDataUI();
 					DataSet session = Monitor.SessionDataSet;
 					lock (this)
-						Deliveries.Add(new Delivery { Type = e.AcqType, Samples = Ids(session, "Samples"), ElementSamples = Ids(session, "Elements"), Repeats = session.Tables["Repeats"].Rows.Count });
+						Deliveries.Add(new Delivery { Type = e.AcqType, Samples = SampleJobsTests.Ids(session.Tables["Samples"]), ElementSamples = SampleJobsTests.Ids(session.Tables["Elements"]), Repeats = session.Tables["Repeats"].Rows.Count });
 				});
 				Monitor.SetMessageDelegate(delegate(MonitorMsgEventArg e) { lock (this) Messages.Add(e.Message); });
 				Monitor.SetPendingCntDelegate(delegate(MonitorStatEventArg e) { lock (this) PendingCounts.Add(e.PendingCount); });
-			}
-
-			private static int[] Ids(DataSet session, string table)
-			{
-				return session.Tables[table].Rows.Cast<DataRow>().Select(r => (int)r["SampleID"]).ToArray();
 			}
 
 			public bool Start(bool isRT, int sampleCount, string filterColumn = null, string condition = null)

@@ -13,7 +13,7 @@ namespace MetalsDemo.Tests
 {
 	public class SampleJobsTests
 	{
-		private static int[] Ids(DataTable table)
+		internal static int[] Ids(DataTable table)
 		{
 			return table.Rows.Cast<DataRow>().Select(r => (int)r["SampleID"]).ToArray();
 		}
