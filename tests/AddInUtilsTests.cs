@@ -16,7 +16,8 @@ namespace MetalsDemo.Tests
 			Assert.Null(AddInUtils.SmplStatusToString(0));
 			Assert.Equal(-1, AddInUtils.SmplStatusToInt(null));
 			Assert.Equal("Average", AddInUtils.SmplTypeToString((int)SampleType.stAverage));
-			Assert.Equal((int)SampleType.stSingle, AddInUtils.SmplTypeToInt("Single"));
+			for (int code = (int)SampleType.stSingle; code <= (int)SampleType.stRSD; code++)
+				Assert.Equal(code, AddInUtils.SmplTypeToInt(AddInUtils.SmplTypeToString(code)));
 			Assert.Null(AddInUtils.SmplTypeToString(99));
 		}
 

@@ -106,9 +106,9 @@ namespace GalneNia.MetalsDemo.Data
 					return (int)SampleType.stSingle;
 				case "Average":
 					return (int)SampleType.stAverage;
-				case "StdDeviation":
+				case "Std":
 					return (int)SampleType.stStdDeviation;
-				case "RSD":
+				case "RelStd":
 					return (int)SampleType.stRSD;
 				default:
 					return -1;
