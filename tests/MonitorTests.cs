@@ -56,12 +56,17 @@ namespace MetalsDemo.Tests
 			}
 
 			/// <summary>
-			/// Waits at most 15 s for the condition, then stops the monitor.
+			/// Waits at most 15 s for the condition.
 			/// </summary>
-			public void StopWhen(Func<bool> condition)
+			public void WaitFor(Func<bool> condition)
 			{
 				for (int i = 0; i < 150 && !condition(); i++)
 					Thread.Sleep(100);
+			}
+
+			public void StopWhen(Func<bool> condition)
+			{
+				WaitFor(condition);
 				Monitor.StopMonitoring();
 				Thread.Sleep(300);
 			}
@@ -80,6 +85,21 @@ namespace MetalsDemo.Tests
 			Assert.Equal(new[] { 12, 13 }, first.ElementSamples);
 			Assert.Equal(2, first.Repeats);
 			Assert.Equal(new[] { 1, 2 }, host.PendingCounts.Take(2));
+		}
+
+		[Fact]
+		public void PendingSamplesThatFailToLoadStayPendingAndComeOnceTheyLoad()
+		{
+			string path = TestDatabase.Monitored();
+			TestDatabase.Execute(path, "ALTER TABLE Elements RENAME TO Gone");
+			Host host = new Host(path);
+			host.Start(false, 2);
+			host.WaitFor(() => host.Messages.Count > 0);
+			TestDatabase.Execute(path, "ALTER TABLE Gone RENAME TO Elements");
+			host.StopWhen(() => host.Deliveries.Count > 0);
+
+			Assert.All(host.Messages, m => Assert.StartsWith("Failed getting instrument Data", m));
+			Assert.Equal(new[] { 12, 13, 14 }, host.Deliveries[0].Samples.Take(3));
 		}
 
 		[Fact]
@@ -146,10 +166,15 @@ namespace MetalsDemo.Tests
 		[Fact]
 		public void GetMonitorDataPendingDeliversThePendingSamplesAtOnce()
 		{
-			Host host = new Host(TestDatabase.Monitored());
+			string path = TestDatabase.Monitored();
+			Host host = new Host(path);
 			host.Start(false, 50);
 			host.StopWhen(() => host.PendingCounts.Count >= 2);
 
+			TestDatabase.Execute(path, "ALTER TABLE Elements RENAME TO Gone");
+			Assert.False(host.Monitor.GetMonitorDataPending());
+			Assert.StartsWith("Failed getting instrument Data", host.Messages.Single());
+			TestDatabase.Execute(path, "ALTER TABLE Gone RENAME TO Elements");
 			Assert.True(host.Monitor.GetMonitorDataPending());
 			Delivery delivery = host.Deliveries.Single();
 			Assert.Equal(MonitorAcqType.Pending, delivery.Type);

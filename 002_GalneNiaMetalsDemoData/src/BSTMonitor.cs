@@ -338,6 +338,7 @@ namespace GalneNia.MetalsDemo.Data
     private void OnTimedEvent(object sender, ElapsedEventArgs e)
     {
       int id = -1;
+      bool success = false;
 
 
       // Don't allow too many timer calls
@@ -436,11 +437,12 @@ namespace GalneNia.MetalsDemo.Data
                 {
                     lock(mGetDataLock)
                     {
-                        GetMonitorData();
+                        success = GetMonitorData();
                         mGetDataInProgress = false;
                     }
                     mMonitorDataEventArg.Init(MonitorAcqType.Pending, false);
-                    mDelegateNewData(mMonitorDataEventArg);
+                    if(success)
+                        mDelegateNewData(mMonitorDataEventArg);
                     mProcessingData = false;
                 }
                 else
@@ -450,12 +452,13 @@ namespace GalneNia.MetalsDemo.Data
                     AppendId = 0;
                     lock(mGetDataLock)
                     {
-                          GetMonitorData();
+                          success = GetMonitorData();
                           mGetDataInProgress = false;
                     }
 
                     mMonitorDataEventArg.Init(MonitorAcqType.Pending, false);
-                    mDelegateNewData(mMonitorDataEventArg);
+                    if(success)
+                      mDelegateNewData(mMonitorDataEventArg);
                     mProcessingData = false;
                   }
                   else
@@ -534,6 +537,9 @@ namespace GalneNia.MetalsDemo.Data
       try
       {
         mDataSet = base.GetData();
+        // Clear the pending collection.
+        if(mMonBrwParam != null)
+          mMonBrwParam.SampleIDs.Clear();
         success = true;
       }
       catch(DataTierException exp)
@@ -547,12 +553,6 @@ namespace GalneNia.MetalsDemo.Data
         ++mErrorOverrunCnt;
         if(mErrorOverrunCnt < mErrorOverrunMax)
           SendMonitorMessage(new MonitorMsgEventArg(new BSTierException("Failed getting instrument Data", exp)));
-      }
-      finally
-      {
-        // Clear the pending collection.
-        if(mMonBrwParam != null)
-          mMonBrwParam.SampleIDs.Clear();
       }
 
       return(success);
@@ -603,6 +603,10 @@ namespace GalneNia.MetalsDemo.Data
       lock(mGetDataLock)
       {
         stat = GetMonitorData();
+        // This fetch appends to the session, so a failed one may have left part of the samples
+        // there: they are not asked for again.
+        if(!stat && mMonBrwParam != null)
+          mMonBrwParam.SampleIDs.Clear();
 
         tbl = mDataSet.Tables["Samples"];
 
@@ -645,6 +649,9 @@ namespace GalneNia.MetalsDemo.Data
             lock(mGetDataLock)
             {
                 mDataSet = base.GetData();
+                // Clear the pending collection.
+                if(mMonBrwParam != null)
+                  mMonBrwParam.SampleIDs.Clear();
                 mGetDataInProgress = false;
             }
 
@@ -667,10 +674,6 @@ namespace GalneNia.MetalsDemo.Data
           }
           finally
           {
-            // Clear the pending collection.
-            if(mMonBrwParam != null)
-              mMonBrwParam.SampleIDs.Clear();
-
             mGetDataInProgress = false;
             mProcessingData = false;
           }
