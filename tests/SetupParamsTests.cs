@@ -62,10 +62,15 @@ namespace MetalsDemo.Tests
 		}
 
 		[Fact]
-		public void UnreadableQueryGivesBSTierException()
+		public void UnreadableQueryOrOneHoldingOtherTypesGivesBSTierException()
 		{
 			MemoryStream stream = new MemoryStream(new byte[] { 1, 2, 3 });
 			Assert.Throws<BSTierException>(() => new BSTSample().LoadSetupParams(stream));
+
+			MonitorBrowserParam param = new MonitorBrowserParam();
+			param.MethodList.Add(new Version(1, 0));
+			Assert.Throws<BSTierException>(() => new BSTSample().LoadSetupParams(Saved(param)));
+			Assert.Throws<BSTierException>(() => new BSTMonitor().LoadSetupParams(Saved(param)));
 		}
 	}
 }

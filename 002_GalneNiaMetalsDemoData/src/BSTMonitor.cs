@@ -222,6 +222,7 @@ namespace GalneNia.MetalsDemo.Data
       try
       {
         BinaryFormatter bFormatter = new BinaryFormatter();
+        bFormatter.Binder = new SetupParamsBinder();
       
           mMonBrwParam = (MonitorBrowserParam)bFormatter.Deserialize(stream);
         if(mMonBrwParam == null)

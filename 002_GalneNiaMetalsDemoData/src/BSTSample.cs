@@ -179,6 +179,7 @@ namespace GalneNia.MetalsDemo.Data
 			try
 			{
 				System.Runtime.Serialization.Formatters.Binary.BinaryFormatter myBinaryFormatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+				myBinaryFormatter.Binder = new SetupParamsBinder();
 				myParams = (SampleBrowserParam)myBinaryFormatter.Deserialize(stream);
 				if (myParams != null)
 				{
