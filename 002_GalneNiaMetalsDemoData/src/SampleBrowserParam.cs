@@ -52,6 +52,10 @@ namespace GalneNia.MetalsDemo.Data
 			mDateTimeParams = new DateTimeParams();
 			mDateTimeParams.LoadItems(info);
 			mGetRepeats = info.GetBoolean("GetRepeats");
+			// A query saved without GetElements keeps the default.
+			foreach(SerializationEntry entry in info)
+				if(entry.Name == "GetElements")
+					mGetElements = (bool)entry.Value;
 		}
 
 		public override void GetObjectData(SerializationInfo info, StreamingContext ctxt)
@@ -65,6 +69,7 @@ namespace GalneNia.MetalsDemo.Data
 			info.AddValue("SampleStyleIds", mSampleStatusIds);
 			mDateTimeParams.SaveItems(info);
 			info.AddValue("GetRepeats", mGetRepeats);
+			info.AddValue("GetElements", mGetElements);
 		}
 
 		#region Get/Set Properties
