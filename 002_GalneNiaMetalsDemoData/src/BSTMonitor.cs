@@ -842,6 +842,7 @@ namespace GalneNia.MetalsDemo.Data
       dlg.ShowDialog();
 
       bool changed = dlg.GetChangeStatus();
+      dlg.Dispose();
       // We must restore the configuration back to where it started since the
       // configuration was changed during the browser session, unless the
       // user applys the changes.
