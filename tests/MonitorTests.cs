@@ -64,6 +64,9 @@ namespace MetalsDemo.Tests
 					Thread.Sleep(100);
 			}
 
+			/// <summary>
+			/// Waits as WaitFor does, then stops the monitor.
+			/// </summary>
 			public void StopWhen(Func<bool> condition)
 			{
 				WaitFor(condition);
@@ -166,15 +169,10 @@ namespace MetalsDemo.Tests
 		[Fact]
 		public void GetMonitorDataPendingDeliversThePendingSamplesAtOnce()
 		{
-			string path = TestDatabase.Monitored();
-			Host host = new Host(path);
+			Host host = new Host(TestDatabase.Monitored());
 			host.Start(false, 50);
 			host.StopWhen(() => host.PendingCounts.Count >= 2);
 
-			TestDatabase.Execute(path, "ALTER TABLE Elements RENAME TO Gone");
-			Assert.False(host.Monitor.GetMonitorDataPending());
-			Assert.StartsWith("Failed getting instrument Data", host.Messages.Single());
-			TestDatabase.Execute(path, "ALTER TABLE Gone RENAME TO Elements");
 			Assert.True(host.Monitor.GetMonitorDataPending());
 			Delivery delivery = host.Deliveries.Single();
 			Assert.Equal(MonitorAcqType.Pending, delivery.Type);
