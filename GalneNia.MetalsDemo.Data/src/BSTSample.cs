@@ -142,7 +142,7 @@ namespace GalneNia.MetalsDemo.Data
 			for (int i = 0; i < (numReps - 1); i++)
 			{
 				myRndNum = this.mRand.Next(minPct, maxPct); 
-				devPct = (double)((double)myRndNum / (double)100.0);
+				devPct = (double)myRndNum / 100.0;
 				repResults[i] = avg + ((avg * devPct) / 100.0);
 				runningAvg += repResults[i];
 			}
@@ -161,14 +161,12 @@ namespace GalneNia.MetalsDemo.Data
 
 		protected override IBSTierSetup InvokeBSTierSetup()
 		{
-			SampleBrowserDlg oBTSampleSetup = new SampleBrowserDlg(this, mISetupParams);
-			return oBTSampleSetup;
+			return new SampleBrowserDlg(this, mISetupParams);
 		}
 
 		protected override ISetupParams EstablishSetupParams()
 		{
-			SampleBrowserParam params1 = new SampleBrowserParam();
-			mISetupParams = params1;
+			mISetupParams = new SampleBrowserParam();
 			return mISetupParams;
 		}
 
@@ -287,7 +285,6 @@ namespace GalneNia.MetalsDemo.Data
 					newRow[sampleIDCol] = elementsRow[sampleIDIndex];
 					newRow[elemIDCol] = elementsRow[elemIDIndex];
 					newRow[elemNameCol] = elementsRow[elemNameIndex];
-					newRow[elemUnitCol] = elementsRow[unitsIndex];
 					newRow[elemUnitCol] = elementsRow[unitsIndex];
 					newRow[elemResCol] = myResults[i];
 					repeatsTable.Rows.Add(newRow);
