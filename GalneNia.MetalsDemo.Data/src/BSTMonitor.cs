@@ -34,7 +34,7 @@ namespace GalneNia.MetalsDemo.Data
     
     // Private instance data.
     // Interfaces to the data tier objects.
-		private new IGetDataMonitor mIGetMonitorDataSample = null;
+		private IGetDataMonitor mIGetMonitorDataSample = null;
     private IGenPurpose			mIGen					    = null;
 
     // This TPDataTier object gets the name of this providers object
@@ -228,7 +228,7 @@ namespace GalneNia.MetalsDemo.Data
         if(mMonBrwParam == null)
           throw(new BSTierException("Failed reading Query Parameters"));
       }
-      // Deserialization TRe may be thrown for specific .NET Framework failures.
+      // Deserialization exceptions may be thrown for specific .NET Framework failures.
       catch(System.Runtime.Serialization.SerializationException exp)
       {
         throw(new BSTierException("Failed reading Query Parameters",exp));
@@ -831,7 +831,7 @@ namespace GalneNia.MetalsDemo.Data
     //
     // Return true if the user enters a query and exits.
     // Return false if the user cancels out.
-    // WMetals Demo
+    // Metals Demo
     public bool SetupMonitorQuery()
     {
       MonitorBrowserDlg dlg = new MonitorBrowserDlg(this, mISetupParams, this);
