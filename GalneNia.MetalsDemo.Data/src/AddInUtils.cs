@@ -17,9 +17,9 @@ namespace GalneNia.MetalsDemo.Data
 		/// Maps a numeric status code to its display text. Code 9 has no SampleStatus member, so it
 		/// is matched as a literal. Unknown codes give null.
 		/// </summary>
-		public static string SmplStatusToString(int unit)
+		public static string SmplStatusToString(int status)
 		{
-			switch (unit)
+			switch (status)
 			{
 				case (int)SampleStatus.Concentration:
 					return "Concentration";
@@ -48,9 +48,9 @@ namespace GalneNia.MetalsDemo.Data
 		/// This reverses SmplStatusToString using the same texts, including the literal 9. Unknown
 		/// or null text gives -1.
 		/// </summary>
-		public static int SmplStatusToInt(string unit)
+		public static int SmplStatusToInt(string status)
 		{
-			switch (unit)
+			switch (status)
 			{
 				case "Concentration":
 					return (int)SampleStatus.Concentration;
@@ -78,9 +78,9 @@ namespace GalneNia.MetalsDemo.Data
 		/// <summary>
 		/// Unknown type codes give null.
 		/// </summary>
-		public static string SmplTypeToString(int unit)
+		public static string SmplTypeToString(int type)
 		{
-			switch (unit)
+			switch (type)
 			{
 				case (int)SampleType.stSingle:
 					return "Single";
@@ -98,9 +98,9 @@ namespace GalneNia.MetalsDemo.Data
 		/// <summary>
 		/// Unknown or null text gives -1.
 		/// </summary>
-		public static int SmplTypeToInt(string unit)
+		public static int SmplTypeToInt(string type)
 		{
-			switch (unit)
+			switch (type)
 			{
 				case "Single":
 					return (int)SampleType.stSingle;
@@ -182,21 +182,21 @@ namespace GalneNia.MetalsDemo.Data
 					splTbl.Columns.Add("ResultType", Type.GetType("System.String"));
 
 				object typeVal;
-				int newStatusIdx = splTbl.Columns.IndexOf("ResultType");
-				int statusIdx = splTbl.Columns.IndexOf("SampleType");
-				if (newStatusIdx != -1 && statusIdx != -1)
+				int newTypeIdx = splTbl.Columns.IndexOf("ResultType");
+				int typeIdx = splTbl.Columns.IndexOf("SampleType");
+				if (newTypeIdx != -1 && typeIdx != -1)
 				{
 					DataRow row;
 					// Loop through the samples and translate the int to a string
 					for (int i = startRow; i < splTbl.Rows.Count; i++)
 					{
 						row = splTbl.Rows[i];
-						typeVal = row[statusIdx];
+						typeVal = row[typeIdx];
 						if (typeVal != System.DBNull.Value)
-							row[newStatusIdx] = AddInUtils.SmplTypeToString((int)typeVal);
+							row[newTypeIdx] = AddInUtils.SmplTypeToString((int)typeVal);
 					}
 					// Get ride of the SampleType int column
-					splTbl.Columns.RemoveAt(statusIdx);
+					splTbl.Columns.RemoveAt(typeIdx);
 					splTbl.AcceptChanges();
 				}
 			}
