@@ -32,7 +32,7 @@ namespace GalneNia.MetalsDemo.Data
 
 		private MonitorBrowserParam(SerializationInfo info, StreamingContext ctxt) : base(info, ctxt)
 		{
-			int testInt = info.GetInt32("MonitorBrowserVersion");			
+			info.GetInt32("MonitorBrowserVersion");
 
 			mFilterList = (ColFilterList)info.GetValue("FilterList", typeof(ColFilterList));
 		}

@@ -44,7 +44,7 @@ namespace GalneNia.MetalsDemo.Data
 
 		protected SampleBrowserParam(SerializationInfo info, StreamingContext ctxt) : base(info, ctxt)
 		{
-			int testInt = (int)info.GetValue("SampleBrowserVersion", typeof(int));
+			info.GetValue("SampleBrowserVersion", typeof(int));
 			mMethodNames = (ArrayList)info.GetValue("MethodNames", typeof(ArrayList));
 			mQualityNames = (ArrayList)info.GetValue("QualityNames", typeof(ArrayList));
 			mSampleStatusIds = (ArrayList)info.GetValue("SampleStyleIds", typeof(ArrayList));
@@ -245,9 +245,9 @@ namespace GalneNia.MetalsDemo.Data
 			mQualityNames.Clear();
 		}
 
-		public void QualityPropAdd(string method)
+		public void QualityPropAdd(string quality)
 		{
-			mQualityNames.Add(method);
+			mQualityNames.Add(quality);
 		}
 
 		public string[] QualityPropList()
@@ -255,9 +255,9 @@ namespace GalneNia.MetalsDemo.Data
 			string[] list = new string[mQualityNames.Count];
 
 			int i = 0;
-			foreach(string method in mQualityNames)
+			foreach(string quality in mQualityNames)
 			{
-				list[i++] = method;
+				list[i++] = quality;
 			}
 			return list;
 		}
