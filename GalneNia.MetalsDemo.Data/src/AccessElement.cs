@@ -39,7 +39,9 @@ namespace GalneNia.MetalsDemo.Data
 			progSQL.Append(" WHERE E.SampleID IN " + param.ManualWhereList); 
 			progSQL.Append(" ORDER BY ElemID, E.OrderNo");
 
-			OleDbCommand dsCommand = new OleDbCommand(progSQL.ToString(), Connection);			dsCommand.Parameters.Add("@StartDate", OleDbType.Date, 8).Value = param.StartDate;			dsCommand.Parameters.Add("@EndDate", OleDbType.Date, 8).Value = param.EndDate;
+			OleDbCommand dsCommand = new OleDbCommand(progSQL.ToString(), Connection);
+			dsCommand.Parameters.Add("@StartDate", OleDbType.Date, 8).Value = param.StartDate;
+			dsCommand.Parameters.Add("@EndDate", OleDbType.Date, 8).Value = param.EndDate;
 			try
 			{
 				LoadDataSet(dataSet, dsCommand);
@@ -61,8 +63,6 @@ namespace GalneNia.MetalsDemo.Data
 			{
 				if(dataSet != null && param.ManualWhereList != null)
 				{
-					bool hasChanges = dataSet.HasChanges();		
-
 					if(dataSet.HasChanges(DataRowState.Modified))
 					{
 						progSQL = new StringBuilder("UPDATE `Elements` SET `StdDeviation` = ?, `RSD` = ? WHERE (`ElemID` = ?) AND (`StdDeviation` = ? OR ((`StdDeviation` IS NULL) AND (? IS NULL))) AND (`RSD` = ? OR ((`RSD` IS NULL) AND (? IS NULL)))");

@@ -66,8 +66,6 @@ namespace GalneNia.MetalsDemo.Data
 				{
 					if(param.ManualWhereList != null)
 					{
-						bool hasChanges = dataSet.HasChanges();		
-
 						if(dataSet.HasChanges(DataRowState.Added))
 						{
 							progSQL = new StringBuilder("INSERT INTO `Repeats` (`RepeatNum`, `Element`, `Results`, `Units`, `SampleID`, `ElemID`) VALUES (?, ?, ?, ?, ?, ?)");

@@ -77,10 +77,10 @@ namespace GalneNia.MetalsDemo.Data
 
             if(param.SmplStatusPropCount() > 0)
             {
-                string stutusWhere = AddInUtils.BuildWhereList(param.SampleStatusIdList);
+                string statusWhere = AddInUtils.BuildWhereList(param.SampleStatusIdList);
 
-                if(stutusWhere != null)
-                    progSQL.Append(" AND S.Status IN " + stutusWhere);
+                if(statusWhere != null)
+                    progSQL.Append(" AND S.Status IN " + statusWhere);
             }
 
             if(param.QualityPropCount() > 0)
@@ -93,7 +93,9 @@ namespace GalneNia.MetalsDemo.Data
 
 			progSQL.Append(" ORDER BY SampleID"); 	
 			
-			dsCommand = new OleDbCommand(progSQL.ToString(), Connection);			dsCommand.Parameters.Add("@StartDate", OleDbType.Date, 8).Value = param.StartDate;			dsCommand.Parameters.Add("@EndDate", OleDbType.Date, 8).Value = param.EndDate;
+			dsCommand = new OleDbCommand(progSQL.ToString(), Connection);
+			dsCommand.Parameters.Add("@StartDate", OleDbType.Date, 8).Value = param.StartDate;
+			dsCommand.Parameters.Add("@EndDate", OleDbType.Date, 8).Value = param.EndDate;
 			for(int i = 0; i < filterValues.Count; i++)
 				dsCommand.Parameters.Add("@Filter" + i, OleDbType.VarWChar).Value = filterValues[i];
 				
