@@ -41,7 +41,7 @@ namespace MetalsDemo.Tests
 						Monitor.GetMonitorDataUI();
 					DataSet session = Monitor.SessionDataSet;
 					lock (this)
-						Deliveries.Add(new Delivery { Type = e.AcqType, Samples = SampleJobsTests.Ids(session.Tables["Samples"]), ElementSamples = SampleJobsTests.Ids(session.Tables["Elements"]), Repeats = session.Tables["Repeats"].Rows.Count });
+						Deliveries.Add(new Delivery { Type = e.AcqType, Samples = BSTSampleTests.Ids(session.Tables["Samples"]), ElementSamples = BSTSampleTests.Ids(session.Tables["Elements"]), Repeats = session.Tables["Repeats"].Rows.Count });
 				});
 				Monitor.SetMessageDelegate(delegate(MonitorMsgEventArg e) { lock (this) Messages.Add(e.Message); });
 				Monitor.SetPendingCntDelegate(delegate(MonitorStatEventArg e) { lock (this) PendingCounts.Add(e.PendingCount); });

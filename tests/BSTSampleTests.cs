@@ -11,7 +11,7 @@ using Xunit;
 
 namespace MetalsDemo.Tests
 {
-	public class SampleJobsTests
+	public class BSTSampleTests
 	{
 		internal static int[] Ids(DataTable table)
 		{
